@@ -13,7 +13,7 @@ namespace VideoStreaming
         {
             this.listening_RTSPsocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
             IPAddress[] LocalIP = Dns.GetHostAddresses("localhost");
-            this.ServerIP = LocalIP[1];
+            this.ServerIP = System.Array.Find(LocalIP, ip => ip.AddressFamily == AddressFamily.InterNetwork);
             this.RTSPport = GivenPort;
             IPEndPoint emdp = new IPEndPoint(this.ServerIPAddr, this.RTSPport);
             this.listening_RTSPsocket.Bind(emdp);
