@@ -54,7 +54,6 @@ namespace VideoStreaming.Tests
             this.port = port;
             tcp = new TcpClient("127.0.0.1", port);
             tcp.ReceiveTimeout = 5000;
-            rtp.Client.ReceiveTimeout = 2000;
         }
 
         // How the server names this client in Server Status.
