@@ -78,7 +78,7 @@ namespace VideoStreaming
                 StringWriter writeString = new StringWriter();
                 writeString.Write("RTSP/1.0 ");
                 writeString.Write(code + " ");				
-                writeString.WriteLine("OK");
+                writeString.WriteLine(code == 200 ? "OK" : "Bad Request");
                 writeString.WriteLine("CSeq: " + this.clientSequenceNo);
                 writeString.WriteLine("Session: " + this.RTSPSessionID);                    
 

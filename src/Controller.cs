@@ -52,7 +52,15 @@ namespace VideoStreaming
             
             while (true)
             {
-                int theMethod = this.parse_RTSP_request(theClient);               
+                int theMethod = -1;
+                try
+                {
+                    theMethod = this.parse_RTSP_request(theClient);
+                }
+                catch (Exception)
+                {
+                    //a request that cannot be parsed ends the session, as an unknown one does
+                }
                 if (theMethod >0)
                 {
                     if (theMethod ==3)
@@ -104,6 +112,7 @@ namespace VideoStreaming
                     theClient.ClientTimer.Stop();
                     this.UpdateInfoBox("The client " + theClient.ClientIP.ToString()
                         + ":" + theClient.ClientPort.ToString() + " are not available"+"\r\n");                    
+                    theClientSocket.Close();
                     return;
                 }
             }
@@ -147,7 +156,7 @@ namespace VideoStreaming
                     //what is the method ?
                     if (theClient.theMethod.Equals("PLAY"))
                     {                     
-                        if (theClient.clientVideo.FileNotFound == false )
+                        if (theClient.clientVideo != null && theClient.clientVideo.FileNotFound == false )
                         {
                             _returnString = 4;
                         }                       

@@ -26,7 +26,7 @@ namespace VideoStreaming
                 else
                     FileNotFound = true;
             }
-            catch (FileNotFoundException)
+            catch (Exception)
             {
                 FileNotFound = true;
             }

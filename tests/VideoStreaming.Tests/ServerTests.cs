@@ -68,8 +68,14 @@ namespace VideoStreaming.Tests
             string last = method == "SETUP"
                 ? "Transport: RTP/UDP; client_port= " + ((IPEndPoint)rtp.Client.LocalEndPoint).Port
                 : "Session: 1234";
-            byte[] request = Encoding.ASCII.GetBytes(method + " rtsp://127.0.0.1:" + port + "/" + file
+            return Send(method + " rtsp://127.0.0.1:" + port + "/" + file
                 + " RTSP/1.0\r\nCSeq: " + cseq + "\r\n" + last + "\r\n\r\n");
+        }
+
+        // Sends the request as it is: the reply, or "" when the server closes the connection.
+        public string Send(string text)
+        {
+            byte[] request = Encoding.ASCII.GetBytes(text);
             tcp.GetStream().Write(request, 0, request.Length);
             byte[] reply = new byte[2048];
             return Encoding.ASCII.GetString(reply, 0, tcp.GetStream().Read(reply, 0, reply.Length));
@@ -188,6 +194,9 @@ namespace VideoStreaming.Tests
                 WaitForLog("The file missing.Mjpeg is not exist");
                 Assert.StartsWith("RTSP/1.0 400", client.Request("SETUP", ".."));
                 WaitForLog("The file .. is not exist");
+                Directory.CreateDirectory("setup.folder");
+                Assert.StartsWith("RTSP/1.0 400", client.Request("SETUP", "setup.folder"));
+                WaitForLog("The file setup.folder is not exist");
             }
         }
 
@@ -195,6 +204,11 @@ namespace VideoStreaming.Tests
         public void Play_SendsEachFrameAsAnRtpPacketUntilTheVideoEnds()
         {
             byte[][] frames = Movie("play.Mjpeg", 3);
+            using (Client early = new Client(server.Port))
+            {
+                Assert.Equal("", early.Request("PLAY", "play.Mjpeg"));
+                WaitForLog(early.Name + " are not available");
+            }
             using (Client client = new Client(server.Port))
             {
                 client.Request("SETUP", "play.Mjpeg");
@@ -274,6 +288,11 @@ namespace VideoStreaming.Tests
             WaitForLog(name + " has been joined");
             client.Dispose();
             WaitForLog(name + " are not available");
+            using (Client malformed = new Client(server.Port))
+            {
+                Assert.Equal("", malformed.Send("PLAY\r\nCSeq: 1\r\n\r\n"));
+                WaitForLog(malformed.Name + " are not available");
+            }
         }
     }
 }
