@@ -55,13 +55,12 @@ namespace VideoStreaming
         {
             byte[] receBuf = new byte[2048];
             int receSize = 0;
-            string strReceBuf = null;
             try
             {
                 receSize = ClientSocket.Receive(receBuf, 0, 2048, SocketFlags.None);
                 if (receSize > 0)
                 {
-                    return (strReceBuf = Encoding.ASCII.GetString(receBuf, 0, receSize));
+                    return Encoding.ASCII.GetString(receBuf, 0, receSize);
                 }
                 return null;
             }

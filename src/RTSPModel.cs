@@ -15,8 +15,7 @@ namespace VideoStreaming
             IPAddress[] LocalIP = Dns.GetHostAddresses("localhost");
             this.ServerIP = System.Array.Find(LocalIP, ip => ip.AddressFamily == AddressFamily.InterNetwork);
             this.RTSPport = GivenPort;
-            IPEndPoint emdp = new IPEndPoint(this.ServerIPAddr, this.RTSPport);
-            this.listening_RTSPsocket.Bind(emdp);
+            this.listening_RTSPsocket.Bind(new IPEndPoint(this.ServerIPAddr, this.RTSPport));
             this.listening_RTSPsocket.Listen(int.MaxValue);
         }
 

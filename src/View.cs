@@ -21,7 +21,7 @@ namespace VideoStreaming
 
         public string GetPortNumber()
         {
-            return this.PortNumber.Text.ToString();
+            return this.PortNumber.Text;
         }
 
         public void addIPServer(string _msg)
@@ -46,23 +46,20 @@ namespace VideoStreaming
 
         public void SetInfoBox(string _msg)
         {
-            string text = _msg;
             SetInfoCallback del = new SetInfoCallback(add_text);
-            this.Invoke(del, new object[] { text });
+            this.Invoke(del, new object[] { _msg });
         }
 
         public void setIPServer(string _msg)
         {
-            string text = _msg;
             SetIPServerCallback del = new SetIPServerCallback(addIPServer);
-            this.Invoke(del, new object[] { text });
+            this.Invoke(del, new object[] { _msg });
         }
 
         public void SetCommBox(string _msg)
         {
-            string text = _msg;
             SetCommCallback del = new SetCommCallback(add_request);
-            this.Invoke(del, new object[] { text });
+            this.Invoke(del, new object[] { _msg });
         }
 
         public void ShowFrameNumber(string _no)
