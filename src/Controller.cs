@@ -34,10 +34,10 @@ namespace VideoStreaming
             while (true)
             {
                 this.UpdateInfoBox("Server is waiting for new connection\r\n");
-                Socket theClient = this._RTSPModel.AcceptOneClient();
+                Socket theClientSocket = this._RTSPModel.AcceptOneClient();
                 clientThread = new Thread(new ParameterizedThreadStart(Communications));
                 clientThread.IsBackground = true;
-                clientThread.Start(theClient);
+                clientThread.Start(theClientSocket);
             }
         }
         
@@ -125,7 +125,7 @@ namespace VideoStreaming
             string sequenceLine = null;
             string rtpPortLine = null; 
             string sessionLine = null;
-            int _returnString = -1;
+            int _methodNumber = -1;
             String request = theClient.ReceiveFromClient();
             if (request != null)
             {
@@ -147,7 +147,7 @@ namespace VideoStreaming
                     rtpPortLine = reader.ReadLine();
                     writeString.WriteLine(rtpPortLine);
                     theClient.clientRTPPort = int.Parse(rtpPortLine.Substring(rtpPortLine.LastIndexOf(" ") + 1));
-                    _returnString = 3;
+                    _methodNumber = 3;
                 }
                 else
                 {
@@ -158,29 +158,29 @@ namespace VideoStreaming
                     {                     
                         if (theClient.clientVideo != null && theClient.clientVideo.FileNotFound == false )
                         {
-                            _returnString = 4;
+                            _methodNumber = 4;
                         }                       
                     }
                     else if (theClient.theMethod.Equals("PAUSE"))
                     {
-                        _returnString = 5;
+                        _methodNumber = 5;
                     }
                     else if (theClient.theMethod.Equals("TEARDOWN"))
                     {
-                        _returnString = 6;
+                        _methodNumber = 6;
                     }
                 }
                 this.UpdateCommBox(writeString.ToString() + "\r\n");
             }                
-                return _returnString;        
+                return _methodNumber;        
         }
  
         //Send RTP packet to theClient.clientEndPoint
         public void Server_Time_Handler(object sender, EventArgs e)
         {
             ClientModel theClient = (ClientModel)((RTSPTimer)sender).client;
-            byte[] index = new byte[80000];
-            int image_length = theClient.clientVideo.GetNextFrame(index);            
+            byte[] frame = new byte[80000];
+            int image_length = theClient.clientVideo.GetNextFrame(frame);            
             
             theClient.videoFrameNo += 1;
             if (image_length > 0)
@@ -189,9 +189,9 @@ namespace VideoStreaming
                 rtp.MediaType = 26;
                 rtp.FrameNo = theClient.videoFrameNo;
                 rtp.TimeStamp = theClient.videoFrameNo * (int)theClient.ClientTimer.Interval;
-                rtp.Payload = index;
+                rtp.Payload = frame;
                 rtp.PayloadLength = image_length;                
-                //send the packet as a DatagramPacket over the UDP socket.
+                //send the packet as a datagram over the UDP socket.
                 rtp.SendRTPPacketTo(theClient.clientEndPoint);
                 //output the RTP header information
                 if (_view.DisplayHeader == true)

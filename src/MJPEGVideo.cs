@@ -46,15 +46,15 @@ namespace VideoStreaming
         public int GetNextFrame(byte[] frame) 
         {
             int length = 0;
-            string imageByte = string.Empty;
-            byte[] bytetemp = new byte[5];
-            if (_filestream.Read(bytetemp, 0, 5) > 0)
+            string lengthDigits = string.Empty;
+            byte[] lengthBytes = new byte[5];
+            if (_filestream.Read(lengthBytes, 0, 5) > 0)
             {
-                foreach (byte temp in bytetemp)
+                foreach (byte digit in lengthBytes)
                 {
-                    imageByte += (char)temp;
+                    lengthDigits += (char)digit;
                 }
-                length = Int32.Parse(imageByte);
+                length = Int32.Parse(lengthDigits);
                 return (_filestream.Read(frame, 0, length));
             }
             else return 0;

@@ -6,7 +6,7 @@ namespace VideoStreaming
     {
         private Controller _controller;
         private delegate void SetInfoCallback(string info);
-        private delegate void SetIPServerCallback(string frame);
+        private delegate void SetIPServerCallback(string ip);
         private delegate void ShowFrameCallback(string frame);
         public delegate void TimerDelegate();
         private delegate void SetCommCallback(string request);
